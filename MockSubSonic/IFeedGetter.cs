@@ -1,0 +1,9 @@
+using Rss;
+
+namespace MockSubSonic
+{
+    public interface IFeedGetter
+    {
+        RssFeed GetFeed(string url);
+    }
+}
