@@ -4,7 +4,7 @@ using Rss;
 
 using MbUnit.Framework;
 
-using System.Data.SqlClient;
+using MySqlConnector;
 using System.Configuration;
 using System.Data;
 
@@ -58,9 +58,9 @@ namespace MockSubSonic.Tests
         /// </summary>
         private static void ExecuteSql(string sql)
         {
-            using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["DatabaseConnection"].ConnectionString))
+            using (MySqlConnection conn = new MySqlConnection(ConfigurationManager.ConnectionStrings["DatabaseConnection"].ConnectionString))
             {
-                using (SqlCommand command = new SqlCommand(sql, conn))
+                using (MySqlCommand command = new MySqlCommand(sql, conn))
                 {
                     conn.Open();
                     
