@@ -77,6 +77,23 @@ namespace MockSubSonic.Tests
         }
 
         [Test]
+        public void SaveFeedFailsWhenAnItemIsNotStored()
+        {
+            using (mocks.Record())
+            {
+                Expect.Call(database.InsertFeedDetails(rssFeed.Channels[0])).Return(1);
+                Expect.Call(database.InsertFeedItem(1, rssFeed.Channels[0].Items[0])).Return(1);
+                // No id: the store did not save the second item.
+                Expect.Call(database.InsertFeedItem(1, rssFeed.Channels[0].Items[1])).Return(0);
+            }
+
+            using (mocks.Playback())
+            {
+                Assert.IsTrue(!DatabaseManager.SaveFeed(rssFeed));
+            }
+        }
+
+        [Test]
         [ExpectedArgumentNullException]
         public void ThrowExceptionOnSaveFeedIfNoDataSource()
         {

@@ -256,6 +256,27 @@ namespace MockSubSonic.Tests
         }
 
         [Test]
+        public void DatabaseManagerStoresFeedAndSubscriptionInDatabase()
+        {
+            // Other fixtures leave their own store in DatabaseManager, so the database one is set here.
+            DatabaseManager.DataStore = dataSource;
+            User user = TestHelper.CreateUser();
+
+            DatabaseManager.SaveUser(user);
+            Assert.IsTrue(DatabaseManager.SaveFeed(rss));
+            Assert.IsTrue(DatabaseManager.SubscribeUserToFeed(user.Name, TestHelper.url));
+
+            RssFeed stored = DatabaseManager.GetFeed(TestHelper.url);
+            Assert.AreEqual(rss.Channels[0].Title, stored.Channels[0].Title);
+            Assert.AreEqual(2, stored.Channels[0].Items.Count);
+
+            RssFeedCollection feeds = DatabaseManager.GetUsersRssFeedCollection(user.Name);
+            Assert.AreEqual(1, feeds.Count);
+            Assert.AreEqual(TestHelper.url, feeds[0].Channels[0].Link.AbsoluteUri);
+            Assert.AreEqual(2, feeds[0].Channels[0].Items.Count);
+        }
+
+        [Test]
         public void SaveFeedWithInvalidDate()
         {
             // Get the source object.
