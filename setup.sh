@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts what the jobs need, reusing what is already there: MariaDB in SQL Server's place (port 3307,
-# data in .run/db) with the schema loaded, and the feed stand-in stubs/FeedServer (port 8089).
+# data in .run/db) with the schema loaded, and the feed stand-in stubs/FeedServer (port 8089). It restores
+# the NuGet packages too, as the test and start commands route HTTP through the feed stand-in.
 set -euo pipefail
 cd "$(dirname "$0")"
 run="$PWD/.run"
@@ -22,7 +23,7 @@ if ! mariadb-admin --socket="$socket" ping >/dev/null 2>&1; then
 fi
 
 if ! (exec 3<>/dev/tcp/127.0.0.1/8089) 2>/dev/null; then
-    (cd stubs/FeedServer && nohup dotnet run -c Release -- 8089 > "$run/feed.log" 2>&1 &)
+    (cd stubs/FeedServer && nohup dotnet run -c Release -- 8089 &) > "$run/feed.log" 2>&1
 fi
 
 for i in $(seq 120); do
@@ -39,3 +40,5 @@ CREATE USER IF NOT EXISTS 'mocksubsonic'@'127.0.0.1' IDENTIFIED BY 'mocksubsonic
 GRANT ALL ON mocksubsonic.* TO 'mocksubsonic'@'127.0.0.1';
 SQL
 mariadb --socket="$socket" -u root mocksubsonic < MockSubSonic/schema.sql
+
+dotnet restore MockSubSonic.slnx
