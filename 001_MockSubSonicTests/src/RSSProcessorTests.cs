@@ -15,6 +15,14 @@ namespace MockSubSonic.Tests
     [TestFixture]
     public class RSSProcessorTests
     {
+        [TearDown]
+        public void TestTearDown()
+        {
+            // PostManager's getter is static: the real one is put back so a mock doesn't reach
+            // later tests.
+            PostManager.FeedGetter = new RssFeedGetter();
+        }
+
         /// <summary>
         /// Uses the real fetcher, so it needs network access to the feed url.
         /// </summary>
@@ -49,19 +57,15 @@ namespace MockSubSonic.Tests
 
             using (mocks.Playback())
             {
-                // The getter is a static on PostManager and is not reset here, so it stays in
-                // place for later tests.
+                // The getter is a static on PostManager; teardown resets it.
                 PostManager.FeedGetter = getter;
 
                 // Call the mock.
                 RssFeed actualFeed = PostManager.GetRssFeed(TestHelper.url);
 
                 // Assert the actual results with the expected.
-                Assert.GreaterThan(expectedFeed.Channels.Count, 0);
-
-                // Asserts on the expected feed, not on actualFeed, so only the recorded call
-                // verifies what PostManager did.
-                Assert.AreEqual(TestHelper.url, expectedFeed.Channels[0].Link.AbsoluteUri);
+                Assert.GreaterThan(actualFeed.Channels.Count, 0);
+                Assert.AreEqual(TestHelper.url, actualFeed.Channels[0].Link.AbsoluteUri);
             }
         }
     }

@@ -292,8 +292,8 @@ namespace MockSubSonic.Tests
             Assert.AreEqual(sourceObject.Title, destinationObject.Title);
             Assert.AreEqual(sourceObject.Link, destinationObject.Uri);
             Assert.AreEqual(sourceObject.Description, destinationObject.Description);
-            // The replacement is 1 January 1970; the string form depends on the current culture.
-            Assert.AreEqual("01/01/1970 00:00:00", destinationObject.PubDate.ToString());
+            // The replacement is 1 January 1970.
+            Assert.AreEqual(new DateTime(1970, 1, 1), destinationObject.PubDate);
             Assert.IsTrue(destinationObject.IsNew);
         }
     }

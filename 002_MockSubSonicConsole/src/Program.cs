@@ -28,8 +28,9 @@ namespace MockSubSonicConsole
 				Console.WriteLine ( "You failed to subscribed to http://newsrss.bbc.co.uk/rss/newsonline_uk_edition/front_page/rss.xml. Sorry" );
 			Rss.RssFeedCollection RFC = DatabaseManager.GetUsersRssFeedCollection ( newUser.Name );
 			Console.WriteLine ( "You are now subscribed to: " + RFC.Count );
-			// Index 0 assumes the user follows at least one feed and that feed has a channel.
-			Console.WriteLine ( "First one is : " + RFC[ 0 ].Channels[ 0 ] );
+			// Each feed read back holds its channel, so only an empty collection has no first one.
+			if ( RFC.Count > 0 )
+				Console.WriteLine ( "First one is : " + RFC[ 0 ].Channels[ 0 ] );
 
 			// Keeps the console window open until Enter is pressed.
 			Console.ReadLine ();
