@@ -93,7 +93,7 @@ namespace MockSubSonic.Tests
         }
 
         [Test]
-        public void ConvertFromRssIemToSubSonicItem()
+        public void ConvertFromRssItemToSubSonicItem()
         {
             // Get the source object.
             RssItem sourceObject = rss.Channels[0].Items[0];
@@ -214,8 +214,8 @@ namespace MockSubSonic.Tests
             int userId = dataSource.SaveUser(user);
 
             // Test method call
-            bool expected = dataSource.Subscribe(user.Name, channelId);
-            Assert.IsTrue(expected);
+            bool actual = dataSource.Subscribe(user.Name, channelId);
+            Assert.IsTrue(actual);
         }
 
         [Test]
